@@ -131,8 +131,9 @@ namespace PELDEBEX.Client.Config
 
         public void LoadLayout(string module, string name, Form form)
         {
+            // Given back once the form is loaded, so that its font scaling does not scale them again.
             if (m_bounds.TryGetValue(module + "/" + name, out Rectangle bounds))
-                form.Bounds = bounds;
+                form.Load += (sender, e) => form.Bounds = bounds;
         }
 
         public void SaveLayout(string module, string name, Form form)

@@ -56,7 +56,7 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
         {
             using (TimedLock.Lock(m_lockFrmViewNote))
             {
-                IDictionaryEnumerator en = m_frmNoteViewerTable.GetEnumerator();
+                IDictionaryEnumerator en = new Hashtable(m_frmNoteViewerTable).GetEnumerator();
                 while (en.MoveNext())
                 {
                     frmNoteViewer frm = (frmNoteViewer)en.Value;

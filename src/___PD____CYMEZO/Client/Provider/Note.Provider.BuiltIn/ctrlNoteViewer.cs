@@ -70,7 +70,8 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
 
         private void m_txtSubject_EditValueChanged(object sender, EventArgs e)
         {
-            m_changed = true;
+            if (m_raiseChangeEvent)
+                m_changed = true;
         }
 
         private void load(NoteArgs args)

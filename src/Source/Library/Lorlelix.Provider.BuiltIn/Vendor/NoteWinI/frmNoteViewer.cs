@@ -118,7 +118,7 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
                 string strCaption = LanguageService.GetString("Message.frmNoteViewer.1");
                 string strMsg = LanguageService.GetString("Message.frmNoteViewer.2");
 
-                if (DialogResult.Yes == PELDEBEXMessageBox.Show(strCaption, strMsg, MessageBoxButtons.YesNo, MessageBoxIcon.Warning))
+                if (DialogResult.Yes == PELDEBEXMessageBox.Show(strMsg, strCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning))
                 {
                     return true;
                 }
