@@ -102,7 +102,8 @@ namespace PELDEBEX.Library.Chilkat
         public static string ConvertHtmlBodyToMht(HtmlTextItem htmlTextItem, string tempPath)
         {
             MimeMessage message = new MimeMessage();
-            message.Body = new BodyBuilder { HtmlBody = htmlTextItem.HtmlText }.ToMessageBody();
+            // Base64 gives the HTML back byte for byte.
+            message.Body = new TextPart(MimeKit.Text.TextFormat.Html) { Text = htmlTextItem.HtmlText, ContentTransferEncoding = ContentEncoding.Base64 };
             string mhtFile = NewFile(tempPath, ".mht");
             message.WriteTo(mhtFile);
             return mhtFile;
