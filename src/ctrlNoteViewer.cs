@@ -64,7 +64,7 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
 
         private void InitEvents()
         {
-            this.m_ctrlHtmlEditor.ContentChanged+=new Action<string>(m_ctrlComment_ContentChanged);
+            this.m_ctrlHtmlEditor.ContentChanged+=new Action<string>(m_ctrlHtmlEditor_ContentChanged);
             this.m_txtSubject.EditValueChanged += new EventHandler(m_txtSubject_EditValueChanged);
         }
 
@@ -158,7 +158,7 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
             return string.IsNullOrEmpty(htmlText) || htmlText.IndexOf("<body>") + 6 == htmlText.IndexOf("</body>");
         }
 
-        private void m_ctrlComment_ContentChanged(string html)
+        private void m_ctrlHtmlEditor_ContentChanged(string html)
         {
             if (m_raiseChangeEvent)
                 m_changed = true;
