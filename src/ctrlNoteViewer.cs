@@ -79,7 +79,6 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
             m_raiseChangeEvent = false;
             m_ctrlHtmlEditor.ReadOnly = args.ReadOnly;
             HtmlTextItem htmlItem = new HtmlTextItem();
-            HtmlTextItem htmlItem2 = new HtmlTextItem();
             if (!string.IsNullOrEmpty(args.Subject))
             {
                 this.m_txtSubject.Text = args.Subject;
@@ -144,9 +143,7 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
                 if (!args.ReadOnly)
                 {
                     var noteHtmlNew = string.Format("<b>{0} - {1}</b><br/><br/>",DateTime.UtcNow.ToLocalTime(), Global.Global.LoginContact);
-                    htmlItem2.HtmlText = string.Format("{0}",noteHtmlNew);
-                    htmlItem2.BaseUrl = htmlItem.BaseUrl;
-                    this.m_ctrlHtmlEditor.Html = htmlItem2.HtmlText;
+                    this.m_ctrlHtmlEditor.Html = noteHtmlNew;
                 }
             }
             this.m_lblCreationDate.Text = args.CreationTime.ToLocalTime().ToString();

@@ -179,8 +179,7 @@ namespace PELDEBEX.Client.Note.Provider.BuiltIn
                 note.CommentId = m_commentId;
                 note.BinaryFileId = Guid.Empty;
 
-                NoteLong nt = new NoteLong {Note = note};
-                NoteLong noteLong = nt;
+                NoteLong noteLong = new NoteLong {Note = note};
 
                 #region 插入ItemRelation.
 
