@@ -1,5 +1,5 @@
 // Plays the PELDEBEX client's part for the built-in note provider: log-in data, server connection,
-// language, the note events and a main window from which every job of the provider is run.
+// language, the note events and a main window from which notes are written, opened and closed.
 using System;
 using System.IO;
 using System.Windows.Forms;
